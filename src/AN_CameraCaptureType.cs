@@ -1,0 +1,8 @@
+/// <summary>
+/// Values are set explicitly, so reordering members does not change them.
+/// </summary>
+public enum AN_CameraCaptureType
+{
+	Thumbnail = 0,
+	FullSizePhoto = 1
+}
