@@ -102,10 +102,12 @@ public class GameTools{
 
 	public static void Log (object message)
 	{
+		Debug.Log (message);
 	}
 
 	public static void DrawLine (Vector3 start, Vector3 end, Color color)
 	{
+		Debug.DrawLine (start, end, color);
 	}
 
 }

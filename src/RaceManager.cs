@@ -293,7 +293,9 @@ public class RaceManager : MonoBehaviour
 		AdMob_Manager.Instance.ShowBanner(false);
 		GamePlayButtons.Instance.gameoveeWindow.SetActive(true);
 
-		GameTools.LevelsForAnalytics[GameManager.Instance.currentLevelIndex].SetGameOverCount();
+		var level = GameTools.LevelsForAnalytics[GameManager.Instance.currentLevelIndex];
+		level.SetGameOverCount();
+		GameTools.LevelsForAnalytics[GameManager.Instance.currentLevelIndex] = level;
 
 		GamePlayButtons.Instance.gameUi.SetActive(false);
 
