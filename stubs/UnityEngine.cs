@@ -292,7 +292,7 @@ namespace UnityEngine
 	{
 		public float farClipPlane = 1000;
 		// The first enabled camera on an active object.
-		public static Camera main => Host.scene.Where(g => g.active).SelectMany(g => g.components).OfType<Camera>().FirstOrDefault(c => c.enabled);
+		public static Camera main => Host.Active<Camera>().FirstOrDefault(c => c.enabled);
 	}
 
 	public class Canvas : Behaviour { public Camera worldCamera; }
@@ -365,6 +365,8 @@ namespace UnityEngine
 			return true;
 		}
 
+		internal static IEnumerable<T> Active<T>() => scene.Where(g => g.active).SelectMany(g => g.components).OfType<T>();
+
 		static bool Running(Behaviour b) => !b.destroyed && b.enabled && b.gameObject.active;
 
 		static void Begin(Behaviour b)
@@ -384,7 +386,7 @@ namespace UnityEngine
 			frame++;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			var behaviours = scene.Where(g => g.active).SelectMany(g => g.components).OfType<Behaviour>().ToList();
+			var behaviours = Active<Behaviour>().ToList();
 			behaviours.ForEach(Begin);
 			foreach (var r in routines.ToList())
 				if (r.owner.destroyed || !r.owner.gameObject.active || r.frame < frame && Time.time >= r.until && !Step(r))
