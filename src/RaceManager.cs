@@ -185,8 +185,8 @@ public class RaceManager : MonoBehaviour
 		timerText.gameObject.SetActive(false);
 		// The thief is frozen while the level 1 intro is up, and its velocity is kept so it
 		// resumes at the same speed.
-		AiCar.Instance.rigidbody.isKinematic = true;
 		var carVelocity = AiCar.Instance.rigidbody.velocity;
+		AiCar.Instance.rigidbody.isKinematic = true;
 
 		GamePlayButtons.Instance.firstLevelIntroText.SetActive(!firstLevelIntroShown);
 
@@ -317,7 +317,7 @@ public class RaceManager : MonoBehaviour
 			//Enough levels unlocked to unlock next car
 			//((currentCarIndex + 1) * 2 = level needed)
 			//(0 + 1) * 2 = 2 -->This is the level needed to unlock the car at index 1
-			if (GameManager.Instance.unlockableCars[GameData.PlayerCarIndex + 1].locked && (((GameData.PlayerCarIndex + 1) * 2) <= GameData.UnlockedLevel))
+			if (GameData.PlayerCarIndex + 1 < GameManager.Instance.unlockableCars.Length && GameManager.Instance.unlockableCars[GameData.PlayerCarIndex + 1].locked && (((GameData.PlayerCarIndex + 1) * 2) <= GameData.UnlockedLevel))
 			{
 				GamePlayButtons.Instance.carUnlocked.SetActive(true);
 				GameManager.Instance.unlockableCars[GameData.PlayerCarIndex + 1].locked = false;

@@ -184,6 +184,11 @@ public class RaceTests
 		Assert.False(GameManager.Instance.unlockableCars[2].locked);
 		var window = GamePlayButtons.Instance.wonWindow.GetComponent<SetWindowImage>();
 		Assert.True(window.lastLevel.activeSelf && !window.won.activeSelf);
+		Host.LoadScene();
+		PlayerPrefs.SetInt("PlayerCarIndex", 9);
+		RaceScene.Play(4, 1, "win");
+		Assert.Equal(5, GameData.UnlockedLevel);
+		Assert.True(GamePlayButtons.Instance.wonWindow.activeSelf && !GamePlayButtons.Instance.gameUi.activeSelf);
 	}
 
 	[Fact]
