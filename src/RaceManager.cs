@@ -332,11 +332,6 @@ public class RaceManager : MonoBehaviour
 
     void InstantiateThiefsCar()
     {
-
-		//Generate Index For The Car
-		
-		var index = (GameManager.Instance.currentLevelIndex - 1) / 2;
-		 index = Mathf.Clamp(index, 0, 6);
         Instantiate(Resources.Load("robber" + GameManager.Instance.currentLevelIndex, typeof(GameObject)),
 			thiefPositions[_posIndex].position, thiefPositions[_posIndex].rotation);
 	}

@@ -225,8 +225,6 @@ namespace UnityEngine
 			var delta = ((b - a) % 360 + 360) % 360;
 			return Lerp(a, a + (delta > 180 ? delta - 360 : delta), t);
 		}
-
-		public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
 	}
 
 	public static class Random
