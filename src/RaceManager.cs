@@ -75,7 +75,7 @@ public class RaceManager : MonoBehaviour
 		GoogleAnalytics.Instance.LogScreen("User Is Driving Car Number " + GameData.PlayerCarIndex);
 
 		//This is used to show intro text before level 1.
-		firstLevelIntroShown = !(GameManager.Instance.currentLevelIndex == 1);
+		firstLevelIntroShown = GameManager.Instance.currentLevelIndex != 1;
 	}
 
     IEnumerator ShowIntroMessage()
@@ -177,7 +177,7 @@ public class RaceManager : MonoBehaviour
 		// Shows 3, 2, 1 at 0.4 seconds each, 1.2 seconds in all.
 		while (counter >= 1)
 		{
-			timerText.text = counter + string.Empty;
+			timerText.text = counter.ToString();
 			counter--;
 			yield return new WaitForSeconds(.4f);
 
