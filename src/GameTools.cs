@@ -26,11 +26,11 @@ public class FillImage {
 /// </summary>
 public struct LevelForAnalytics{
 	public int Number;
-	private int _count, _restartCount;
+	private int _loseCount, _restartCount;
 	private string _loseCountSaveName, _restartCountSaveName;
 
 	public LevelForAnalytics(int number){
-		_count = 0;
+		_loseCount = 0;
 		_restartCount = 0;
 		Number = number;
 		// Save keys start with the level number, so each level keeps its own pair of stored
@@ -41,15 +41,15 @@ public struct LevelForAnalytics{
 
 	public void Load(){
 		// A missing key reads as 0, so a level never played starts from zero.
-		_count = PlayerPrefs.GetInt(_loseCountSaveName, 0);
+		_loseCount = PlayerPrefs.GetInt(_loseCountSaveName, 0);
 		_restartCount = PlayerPrefs.GetInt(_restartCountSaveName, 0);
 	}
 
 	public void SetGameOverCount(){
-		_count++;
-		PlayerPrefs.SetInt(_loseCountSaveName, _count);
-		GameTools.Log("Level " + Number + ", Lost " + _count + " Times");
-		GoogleAnalytics.Instance.LogScreen("Level " + Number + ", Lost " + _count + " Times");
+		_loseCount++;
+		PlayerPrefs.SetInt(_loseCountSaveName, _loseCount);
+		GameTools.Log("Level " + Number + ", Lost " + _loseCount + " Times");
+		GoogleAnalytics.Instance.LogScreen("Level " + Number + ", Lost " + _loseCount + " Times");
 	}
 
 	public void SetRestartCount(){
